@@ -1,0 +1,31 @@
+using UnityEngine;
+using System.IO.Ports;
+
+public class Serial : MonoBehaviour {
+	Vector3 rot;
+	Vector3 offset;
+	SerialPort stream = new SerialPort("COM9", 9600);  // change COM port number accordingly
+	
+	float[] lastRot = new float[3];
+
+	// Use this for initialization
+	void Start () {
+		// Opening throws if the port is missing or already in use.
+		stream.Open();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+		// ReadLine blocks until a full line arrives, so every frame waits on the device.
+		string rotationString = stream.ReadLine();
+		if (rotationString != string.Empty)
+		{
+			print(rotationString);
+			
+			stream.BaseStream.Flush();
+		}
+	
+	
+	}
+}
