@@ -104,6 +104,7 @@ public class GameManager : MonoBehaviour {
 		SetAmmo ();
 	}
 	public void UpLevelGun(int _id){
+		StartCoroutine (UpLevelGun_1 (_id));
 	}
 	IEnumerator UpLevelGun_1(int _id){
 		yield return new WaitForSeconds (0.5f);
@@ -114,6 +115,7 @@ public class GameManager : MonoBehaviour {
 		// This switches to the machine gun; enemies then appear one per second, with bosses after
 		// all ordinary ones.
 		curGunID = 1;
+		PlayerPrefs.SetInt ("gunID", curGunID);
 		firstGun.SetActive (false);
 		firstGun = firstGunList [0];
 		TurnGun (0);
