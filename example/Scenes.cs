@@ -53,8 +53,8 @@ public static class Scenes {
 		return c;
 	}
 
-	static GameObject MainCamera(float y) {
-		GameObject g = Go("Main Camera", null, 0, y, 0);
+	static GameObject MainCamera(string name, float y) {
+		GameObject g = Go(name, null, 0, y, 0);
 		g.tag = "MainCamera";
 		g.AddComponent<Camera>();
 		return g;
@@ -62,7 +62,7 @@ public static class Scenes {
 
 	static void Battle(bool upgrade) {
 		Go("mine");
-		GameObject cam = MainCamera(0);
+		GameObject cam = MainCamera("Main Camera", 0);
 		cam.AddComponent<GyroController>();
 		cam.AddComponent<BackgroundPlaneBehaviour>();
 		cam.AddComponent<CloudRecoBehaviour>();
@@ -160,7 +160,7 @@ public static class Scenes {
 	}
 
 	static void Room() {
-		GameObject player = MainCamera(1.5f);
+		GameObject player = MainCamera("ShootManager", 1.5f);
 		ShootManager sm = player.AddComponent<ShootManager>();
 		Camera camera1 = UiRoot();
 		Wire(sm, "myBody", player.transform);
