@@ -10,10 +10,9 @@ namespace UnityEngine {
 		// One fixed screen size.
 		public const float width = 1280, height = 720;
 		public bool orthographic;
-		public float orthographicSize = 1, fieldOfView = 60;
 		public static Camera main => Engine.Live.Where(g => g.CompareTag("MainCamera")).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
-		// Pixels per world unit at depth z.
-		float Scale(float z) => orthographic ? height / 2 / orthographicSize : height / 2 / MathF.Tan(fieldOfView * Quaternion.Deg / 2) / z;
+		// Pixels per world unit at depth z: an orthographic size of 1, else a field of view of 60.
+		float Scale(float z) => orthographic ? height / 2 : height / 2 / MathF.Tan(30 * Quaternion.Deg) / z;
 		public Vector3 WorldToScreenPoint(Vector3 p) {
 			Vector3 l = N.Vector3.Transform(p - transform.position, N.Quaternion.Inverse(transform.rotation));
 			float s = Scale(l.z);
@@ -29,13 +28,11 @@ namespace UnityEngine {
 		}
 	}
 
-	// A sphere: centre and radius.
+	// A sphere round its object's position.
 	public class Collider : Component {
-		public Vector3 center;
 		public float radius = 0.5f;
 		public bool isTrigger;
 		internal HashSet<Collider> inside = new HashSet<Collider>();
-		internal Vector3 Centre => transform.position + transform.rotation * center;
 	}
 
 	public static class Physics {
@@ -47,7 +44,7 @@ namespace UnityEngine {
 			hit = default;
 			float nearest = maxDistance;
 			foreach (Collider c in Colliders().Where(c => (mask.value & 1 << c.gameObject.layer) != 0)) {
-				N.Vector3 o = ray.origin - c.Centre;
+				N.Vector3 o = ray.origin - c.transform.position;
 				float b = N.Vector3.Dot(o, ray.direction), d = b * b - o.LengthSquared() + c.radius * c.radius;
 				float t = -b - MathF.Sqrt(d);
 				if (d >= 0 && t >= 0 && t <= nearest) {
@@ -62,7 +59,7 @@ namespace UnityEngine {
 		internal static void Triggers() {
 			List<Collider> all = Colliders();
 			foreach (Collider trigger in all.Where(c => c.isTrigger)) {
-				var now = all.Where(c => c != trigger && Vector3.Distance(c.Centre, trigger.Centre) < c.radius + trigger.radius).ToHashSet();
+				var now = all.Where(c => c != trigger && Vector3.Distance(c.transform.position, trigger.transform.position) < c.radius + trigger.radius).ToHashSet();
 				foreach (Collider c in now.Except(trigger.inside)) {
 					trigger.gameObject.components.ToList().ForEach(k => Engine.Call(k, "OnTriggerEnter", c));
 				}
