@@ -8,7 +8,7 @@ using N = System.Numerics;
 namespace UnityEngine {
 	public class Camera : Behaviour {
 		// One fixed screen size.
-		public const float width = 1280, height = 720;
+		internal const float width = 1280, height = 720;
 		public bool orthographic;
 		public static Camera main => Engine.Live.Where(g => g.CompareTag("MainCamera")).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 		// Pixels per world unit at depth z: an orthographic size of 1, else a field of view of 60.

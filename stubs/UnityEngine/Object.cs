@@ -84,7 +84,7 @@ namespace UnityEngine {
 
 	public class Transform : Component {
 		public Vector3 localPosition;
-		public Quaternion localRotation = Quaternion.identity;
+		internal Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = new Vector3(1, 1, 1);
 		internal Transform _parent;
 		internal List<Transform> children = new List<Transform>();
