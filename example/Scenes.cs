@@ -112,7 +112,6 @@ public static class Scenes {
 		GameObject gmObject = Go("GameManager");
 		gmObject.AddComponent<AudioSource>();
 		gmObject.AddComponent<Animator>();
-		gmObject.AddComponent<LineRenderer>();
 		GameManager gm = gmObject.AddComponent<GameManager>();
 		Wire(gm, "shootPos", Go("shootPos", cam.transform, 0, -0.5f, 0.5f).transform);
 		gm.npc_level = new List<NpcManager> { Enemy("npc0", 0, 0, 0, 0, 22), Enemy("npc1", 1, 1, -15, 0, 18), Enemy("npc2", 0, 2, 15, 0, 18) };
@@ -129,7 +128,6 @@ public static class Scenes {
 		gm.skill_us = Ui<UISprite>("skill_us");
 		gm.winUI = Ui<UIPanel>("winUI", 0);
 		gm.loseUI = Ui<UIPanel>("loseUI", 0);
-		gm.warnUI = Ui<UIPanel>("warnUI", 0);
 		gm.AllUI = Ui<UIPanel>("AllUI", 0);
 		gm.startUI = Ui<UIPanel>("startUI", 0);
 		gm.winText = Ui<UILabel>("winText");
@@ -153,7 +151,6 @@ public static class Scenes {
 		gm.s_pos = Go("s_pos", ui).transform;
 
 		ReciveBluetooth bluetooth = Add<ReciveBluetooth>("Bluetooth");
-		bluetooth.text = Ui<UILabel>("bluetoothText");
 		bluetooth.obj = gm.s_pos;
 		bluetooth.obj1 = Go("cursor", ui).transform;
 		bluetooth.gm11 = gm;
