@@ -138,12 +138,13 @@ public class ShootManager : MonoBehaviour {
 	public Transform s_pos;
 	/// <summary>
 	/// The first call only sets isShoot111, so hits register from the second call on. Effects and
-	/// the ammo label still update on every call.
+	/// the ammo label update on every call until the ammo runs out; then nothing fires.
 	/// </summary>
 	public void Shoot(){
 		if(ammo<=0){
 			ammoText.text = "0";
 			ammoText.text = ammo.ToString ()+"/30";
+			return;
 		}
 		for (int i = 0; i < eff.Length; i++) {
 			eff[i].gameObject.SetActive(true);

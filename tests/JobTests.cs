@@ -399,6 +399,10 @@ public class JobTests {
 		Click(KeyCode.L);
 		Assert.True(monster == null);
 		Assert.Empty(ShootManager.sManager.allMonster);
+		for (int i = 0; i < 28; i++) {
+			Click(KeyCode.L);
+		}
+		Assert.Equal("0/30", GameObject.Find("ammoText").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
