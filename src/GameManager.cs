@@ -145,14 +145,13 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Duplicates are matched by id, not by reference; ShowHP runs even for a target already
-	/// listed.
+	/// An enemy already listed is not added again; ShowHP runs for it all the same.
 	/// </summary>
 	public void AddTarget(NpcManager obj){
 		bool isEnter = false;
 		if (targetNpcList.Count > 0) {
 			for(int i =0;i<targetNpcList.Count;i++){
-				if (targetNpcList [i].id == obj.id) {
+				if (targetNpcList [i] == obj) {
 					isEnter = true;
 					break;
 				}

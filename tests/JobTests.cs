@@ -285,8 +285,10 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void EnemyTakesNoDamageInItsFirstSecondAndIsListedOncePerId() {
+	public void EnemyTakesNoDamageInItsFirstSecondAndIsListedOnceWhateverItsId() {
 		Load(2);
+		NpcManager boss = gm.Boss_level[0];
+		boss.id = 0;
 		Wait(4.5f);
 		NpcManager npc = Npc("npc0");
 		npc.Hitby(8);
@@ -296,6 +298,9 @@ public class JobTests {
 		Wait(1);
 		npc.Hitby(8);
 		Assert.Equal(92, npc.cur_HP);
+		Wait(2);
+		gm.AddTarget(boss);
+		Assert.Contains(boss, gm.targetNpcList);
 	}
 
 	[Fact]
