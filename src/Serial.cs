@@ -11,14 +11,20 @@ public class Serial : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Opening throws if the port is missing or already in use.
+		stream.ReadTimeout = 1;
 		stream.Open();
 	}
 	
 	// Update is called once per frame
 	void Update () {
 	
-		// ReadLine blocks until a full line arrives, so every frame waits on the device.
-		string rotationString = stream.ReadLine();
+		// ReadLine waits at most 1 ms; a line not yet whole is kept for a later frame.
+		string rotationString;
+		try {
+			rotationString = stream.ReadLine();
+		} catch (System.TimeoutException) {
+			return;
+		}
 		if (rotationString != string.Empty)
 		{
 			print(rotationString);

@@ -434,13 +434,18 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void SerialPrintsEachLineFromCom9() {
-		using Process socat = Process.Start(new ProcessStartInfo("socat") { ArgumentList = { "pty,raw,echo=0,link=COM9", "SYSTEM:while true; do echo 10\\,20\\,30; sleep 0.1; done" } });
+	public void SerialPrintsEachLineFromCom9WithoutWaitingOnIt() {
+		// The device sends half a line, nothing for 2 s, then the rest.
+		using Process socat = Process.Start(new ProcessStartInfo("socat") { ArgumentList = { "pty,raw,echo=0,link=COM9", "SYSTEM:printf 10\\,2; sleep 2; while true; do echo 0\\,30; sleep 0.1; done" } });
 		for (int i = 0; i < 50 && !File.Exists("COM9"); i++) {
 			Thread.Sleep(100);
 		}
 		try {
 			Load(4);
+			Stopwatch clock = Stopwatch.StartNew();
+			Wait(0.2f);
+			Assert.True(clock.Elapsed.TotalSeconds < 1);
+			Thread.Sleep(2000);
 			Wait(0.2f);
 			Assert.Contains("10,20,30", log.ToString());
 		} finally {
