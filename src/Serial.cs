@@ -34,4 +34,8 @@ public class Serial : MonoBehaviour {
 	
 	
 	}
+
+	void OnDestroy () {
+		stream.Close();
+	}
 }
