@@ -435,7 +435,8 @@ public class JobTests {
 
 	[Fact]
 	public void SerialPrintsEachLineFromCom9WithoutWaitingOnIt() {
-		// The device sends half a line, nothing for 2 s, then the rest.
+		// The device sends half a line, nothing for 2 s, then the rest. A killed socat leaves its link.
+		File.Delete("COM9");
 		using Process socat = Process.Start(new ProcessStartInfo("socat") { ArgumentList = { "pty,raw,echo=0,link=COM9", "SYSTEM:printf 10\\,2; sleep 2; while true; do echo 0\\,30; sleep 0.1; done" } });
 		for (int i = 0; i < 50 && !File.Exists("COM9"); i++) {
 			Thread.Sleep(100);
