@@ -35,7 +35,6 @@ namespace UnityEngine {
 			Engine.objects.Add(this);
 		}
 		public bool activeSelf => active;
-		internal bool InScene => transform.parent == null ? inScene : transform.parent.gameObject.InScene;
 		internal bool Live => !destroyed && active && (transform.parent == null ? inScene : transform.parent.gameObject.Live);
 		public void SetActive(bool value) {
 			active = value;
