@@ -86,12 +86,12 @@ public class NpcManager : MonoBehaviour {
 		float targetVector_Y=( z_max_world-this.transform.position.z)/tempValue_world_y;
 
 		Vector3 pos= new Vector3(x_max_ui-(tempValue_ui_x)*targetVector_X,y_max_ui-(tempValue_ui_y)*targetVector_Y,0); //显示出来定位的点
-		myIcon= Instantiate(myIconPref) as GameObject;
+		myIcon= Instantiate(myIconPref);
 		myIcon.transform.localScale = new Vector3(1,1,1);
 		myIcon.transform.position=pos;
 
 		if (npcType == NPCTYPE.xiaoguai) {
-			_hpText = Instantiate (hpText) as TextManager;
+			_hpText = Instantiate (hpText);
 			_hpText.Init (max_HP, pos2);
 			// The HP bar starts hidden until ShowHP(true).
 			_hpText.GetComponent<UISprite> ().alpha = 0;
@@ -131,12 +131,12 @@ public class NpcManager : MonoBehaviour {
 			StartCoroutine(ShootInstans());
 		}else{
 			if(typeID == 1){
-				BulletManager bm = Instantiate(myBulletPref,transform.position,Quaternion.identity) as BulletManager;
+				BulletManager bm = Instantiate(myBulletPref,transform.position,Quaternion.identity);
 				bm.Init(myAttackTarget,typeID,0);
-				BulletManager bm1 = Instantiate(myBulletPref,transform.position,Quaternion.identity) as BulletManager;
+				BulletManager bm1 = Instantiate(myBulletPref,transform.position,Quaternion.identity);
 				bm1.Init(myAttackTarget,typeID,1);
 			}else{
-				BulletManager bm2 = Instantiate(myBulletPref,transform.position,Quaternion.identity) as BulletManager;
+				BulletManager bm2 = Instantiate(myBulletPref,transform.position,Quaternion.identity);
 				bm2.Init(myAttackTarget,typeID,0);
 			}
 
@@ -148,13 +148,13 @@ public class NpcManager : MonoBehaviour {
 	/// type. isSkill is cleared only after the last shot, 0.2 s later.
 	/// </summary>
 	IEnumerator ShootInstans(){
-		BulletManager clone = Instantiate(myBulletPref, shootPosList[0].position, shootPosList[0].transform.rotation) as BulletManager;
+		BulletManager clone = Instantiate(myBulletPref, shootPosList[0].position, shootPosList[0].transform.rotation);
 		clone.Init(myAttackTarget,typeID+1,0);
 		yield return new WaitForSeconds(0.1f);
-		BulletManager clone1 = Instantiate(myBulletPref, shootPosList[1].position, shootPosList[1].transform.rotation) as BulletManager;
+		BulletManager clone1 = Instantiate(myBulletPref, shootPosList[1].position, shootPosList[1].transform.rotation);
 		clone1.Init(myAttackTarget,typeID+1,1);
 		yield return new WaitForSeconds(0.1f);
-		BulletManager clone2 = Instantiate(myBulletPref, shootPosList[2].position, shootPosList[2].transform.rotation) as BulletManager;
+		BulletManager clone2 = Instantiate(myBulletPref, shootPosList[2].position, shootPosList[2].transform.rotation);
 		clone2.Init(myAttackTarget,typeID+1,0);
 		isSkill=false;
 	}
@@ -270,7 +270,7 @@ public class NpcManager : MonoBehaviour {
 	/// </summary>
 	public void ShowLock(){
 		if (_lockText == null) {
-			_lockText = Instantiate (lockText) as TextManager;
+			_lockText = Instantiate (lockText);
 			_lockText.Init (max_HP, this.transform);
 			print("sdfsdfsdf");
 		}

@@ -80,7 +80,7 @@ public class ShootManager : MonoBehaviour {
 		float targetVector_Y=( z_max_world-myBody.position.z)/tempValue_world_y;
 		
 		Vector3 pos= new Vector3(x_max_ui-(tempValue_ui_x)*targetVector_X,y_max_ui-(tempValue_ui_y)*targetVector_Y,0); //显示出来定位的点
-		myIcon= Instantiate(myIconPref) as GameObject;
+		myIcon= Instantiate(myIconPref);
 		myIcon.transform.localScale = new Vector3(1,1,1);
 		myIcon.transform.localPosition=pos;
 		
@@ -98,7 +98,7 @@ public class ShootManager : MonoBehaviour {
 	void BirthNPC(int _index){
 		// An empty allBirthPosList makes the index below throw.
 		int clone_birth = Random.Range(0,allBirthPosList.Length);
-		test11112 clone = Instantiate(monsterList_pref[_index],allBirthPosList[clone_birth].position,Quaternion.identity) as test11112;
+		test11112 clone = Instantiate(monsterList_pref[_index],allBirthPosList[clone_birth].position,Quaternion.identity);
 		clone.transform.parent = npcSRoot;
 		clone.transform.localScale = new Vector3(1,1,1);
 		clone.isMove1 = true;

@@ -28,7 +28,7 @@ public class Spawn : MonoBehaviour
         }
         if (Input.GetKeyDown(spawnKey))
         {
-            GameObject clone = Instantiate(objectToSpawn, spawnPoint.position, Quaternion.identity) as GameObject;
+            GameObject clone = Instantiate(objectToSpawn, spawnPoint.position, Quaternion.identity);
             // Integer ranges exclude the upper bound, so the sideways factors are -10 to 9 and the
             // upward force is 500 to 1400.
             float a = Random.Range(-10, 10);
