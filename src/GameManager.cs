@@ -432,11 +432,11 @@ public class GameManager : MonoBehaviour {
 		isOver = false;
 	}
 	public void SetAmmo(){
-		// The float casts avoid integer division: 15 of 30 gives 0.5, not 0.
-		ammo_us.value = (float)cur_Ammo / (float)max_Ammo;
+		// The float cast avoids integer division: 15 of 30 gives 0.5, not 0.
+		ammo_us.value = (float)cur_Ammo / max_Ammo;
 	}
 	public void SetHP(){
-		hp_us.value = (float)cur_HP / (float)max_HP;
+		hp_us.value = (float)cur_HP / max_HP;
 	}
 	public void RecordAmmo(){
 		_audio.PlayOneShot (allAudio [2]);
@@ -473,10 +473,10 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public void BossHitby(int i,int max,int cur){
 		if(i ==0){
-			bossHP_us.value = (float)cur / (float)max;
+			bossHP_us.value = (float)cur / max;
 		}
 		if(i == 1){
-			bossMP_us.value = (float)cur / (float)max;
+			bossMP_us.value = (float)cur / max;
 		}
 	}
 	public void ShowBossData(bool isShow){
