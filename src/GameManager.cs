@@ -318,7 +318,6 @@ public class GameManager : MonoBehaviour {
 			transform.rotation = Quaternion.Euler (0, 0, 0);
 			isStart1 = true;
 		}
-		Vector3 dir = new Vector3(Input.acceleration.x,Input.acceleration.y,-Input.acceleration.z);
 	}
 	public void SkillOver(){
 		TurnGun (0);
