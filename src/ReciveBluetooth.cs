@@ -17,8 +17,6 @@ public class ReciveBluetooth : MonoBehaviour {
 	void Start () {
 	}
 
-	string tempDate = string.Empty;
-	string tempDate1 = string.Empty;
 	/// <summary>
 	/// Handles controller messages. Any message containing "o" or "p" recentres the cursor and
 	/// stops it. A comma-separated pair steers it: the first value is Y and the second is X.
@@ -29,10 +27,6 @@ public class ReciveBluetooth : MonoBehaviour {
 			isMove = false;
 		}
 		if(_data.Contains(",")){
-			tempDate = _data;
-			if(tempDate1 == tempDate){
-			}
-
 			// float.Parse throws if either part is not a number.
 			X = float.Parse(_data.Split (","[0])[1]);
 			Y = float.Parse(_data.Split (","[0])[0]);
