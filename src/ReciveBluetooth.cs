@@ -70,7 +70,7 @@ public class ReciveBluetooth : MonoBehaviour {
 		}
 		// Letter commands must match the whole message, unlike "o" and "p".
 		if(_data == "a"){
-			Shoot111();
+			Shoot();
 		}
 		if(_data == "b"){
 			if(GameManager.gm.isGameOver){
@@ -96,7 +96,7 @@ public class ReciveBluetooth : MonoBehaviour {
 		}
 
 	}
-	void Shoot111(){
+	void Shoot(){
 		if(gm11.isGameOver){
 			gm11.ResetGame();
 		}else{

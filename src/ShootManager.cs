@@ -114,7 +114,7 @@ public class ShootManager : MonoBehaviour {
 		for (int i = 0; i < allMonster.Count; i++) {
 		}
 	}
-	bool isShoot111;
+	bool isShoot;
 	bool isSkill;
 	// Update is called once per frame
 	void Update () {
@@ -137,7 +137,7 @@ public class ShootManager : MonoBehaviour {
 	public Camera camera_ui;
 	public Transform s_pos;
 	/// <summary>
-	/// The first call only sets isShoot111, so hits register from the second call on. Effects and
+	/// The first call only sets isShoot, so hits register from the second call on. Effects and
 	/// the ammo label update on every call until the ammo runs out; then nothing fires.
 	/// </summary>
 	public void Shoot(){
@@ -154,8 +154,8 @@ public class ShootManager : MonoBehaviour {
 
 		ammo --;
 		ammoText.text = ammo.ToString ()+"/30";
-		if (!isShoot111) {
-			isShoot111 = true;
+		if (!isShoot) {
+			isShoot = true;
 		} else {
 
 			if(isSkill){
