@@ -1,4 +1,4 @@
-// One test a job of ../shared/JOBS.md, then the rules they rest on, on the example's scenes.
+// What each scene does, then the rules it rests on, played on the example's scenes.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -14,7 +14,7 @@ using Random = UnityEngine.Random;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests {
+public class SceneTests {
 	readonly StringWriter log = new StringWriter();
 	static GameManager gm => GameManager.gm;
 
